@@ -28,7 +28,7 @@ namespace ReactionTimer
             posistion = 0;
 
             // The first start time is 500 to 699; the later ones are 500 to 599, since they count
-            // from the reset value of 500.
+            // from the reset value of 499.
             int tmpInt = randomNumber.Next(200) + 500;
             startTimes[0] = tmpInt;
 
@@ -182,7 +182,7 @@ namespace ReactionTimer
                 //this is started here cos the method should end when the user hits the last button, 
                 //and if this was not here it would stop it going on and user wouldnt see the end of the test
                 //looking back it makes little sense, but who cars cos it works, and was hard to do!
-                stopwatch = 500; //just under a second, will get messed up if its set to 0
+                stopwatch = 499; //just under a second, will get messed up if its set to 0
                 t.Start();
             }
         }

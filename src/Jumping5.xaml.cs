@@ -172,10 +172,10 @@ namespace ReactionTimer
             else 
             {
                 t.Start();
-                // Restarting at 500 puts the count just below the next start time of 500 to 599
+                // Restarting at 499 puts the count just below the next start time of 500 to 599
                 // and past the countdown checks, so the next button comes after a random 1 to 100
                 // ticks without showing 3 2 1 again.
-                stopwatch = 500;
+                stopwatch = 499;
             }          
         }
 
