@@ -20,7 +20,8 @@ while (!phone.Closed && !commands.IsCompleted)
     while (commands.TryTake(out var command))
         phone.Do(command);
     phone.Frame();
-    if (phone.Screen() != screen)
-        Console.WriteLine(screen = phone.Screen());
+    var shown = phone.Screen();
+    if (shown != screen)
+        Console.WriteLine(screen = shown);
     Thread.Sleep(1);
 }
