@@ -79,13 +79,15 @@ namespace System.Windows
                     var list = (IList)target.GetType().GetProperty(name.Split('.')[1]).GetValue(target);
                     foreach (var item in child.Elements())
                         list.Add(Create(item, root));
+                    continue;
                 }
-                else if (target is Panel panel)
-                    panel.Children.Add((FrameworkElement)Create(child, root));
+                var created = Create(child, root);
+                if (target is Panel panel)
+                    panel.Children.Add((FrameworkElement)created);
                 else if (target is Pivot pivot)
-                    pivot.Items.Add(Create(child, root));
+                    pivot.Items.Add(created);
                 else
-                    ((ContentControl)target).Content = Create(child, root);
+                    ((ContentControl)target).Content = created;
             }
         }
 
