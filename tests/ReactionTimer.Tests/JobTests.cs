@@ -34,13 +34,18 @@ namespace ReactionTimer.Tests
 
         static string Text(Phone phone, string name) => ((TextBlock)phone.Page.FindName(name)).Text;
 
-        // Taps start, then each hit button the given number of ticks after it shows, and comes back to a
-        // main page; returns the countdown texts in the order they showed.
+        // As when every draw of the page's Random is 0: each button's start time is the lowest, 500.
+        static void LowestStartTimes(Phone phone) =>
+            Array.Fill((int[])phone.Page.GetType().GetField("startTimes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(phone.Page), 500);
+
+        // Taps start (unless the test already has), then each hit button the given number of ticks after it
+        // shows, and comes back to a main page; returns the countdown texts in the order they showed.
         static string Play(Phone phone, string start, params int[] ticks)
         {
             var countdown = new List<string>();
             string previous = null;
-            phone.Do("tap " + start);
+            if (start != null)
+                phone.Do("tap " + start);
             phone.Frame();
             foreach (var wait in ticks)
             {
@@ -99,6 +104,12 @@ namespace ReactionTimer.Tests
             Assert.Equal("25", Text(phone, "Corner4Last"));
             Assert.Equal("25", Text(phone, "Corner4Best"));
             Assert.Equal("9999", Text(phone, "Times3Last"));
+
+            phone.Do("tap startCorner4");
+            Frames(phone, 2);
+            LowestStartTimes(phone);
+            Play(phone, null, 10, 10, 10, 10);
+            Assert.Equal("10", Text(phone, "Corner4Best"));
         }
 
         [Fact]
@@ -111,6 +122,12 @@ namespace ReactionTimer.Tests
             Assert.Equal("30", Text(phone, "Jumping5Last"));
             Assert.Equal("30", Text(phone, "Jumping5Best"));
             Assert.Equal(2, ((Pivot)phone.Page.FindName("mainPivot")).SelectedIndex);
+
+            phone.Do("tap Jumping5startTimes");
+            Frames(phone, 2);
+            LowestStartTimes(phone);
+            Play(phone, null, 10, 10, 10, 10, 10);
+            Assert.Equal("10", Text(phone, "Jumping5Best"));
         }
 
         [Fact]
