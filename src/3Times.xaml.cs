@@ -30,14 +30,11 @@ namespace ReactionTimer
 
             Random randomNumber = new Random();
 
-            int tmpInt = randomNumber.Next(200) + 500;
-            startTimes[0] = tmpInt;
+            startTimes[0] = randomNumber.Next(200) + 500;
 
-            tmpInt = randomNumber.Next(200) + 500;
-            startTimes[1] = tmpInt;
+            startTimes[1] = randomNumber.Next(200) + 500;
 
-            tmpInt = randomNumber.Next(200) + 500;
-            startTimes[2] = tmpInt;
+            startTimes[2] = randomNumber.Next(200) + 500;
 
 
             loaded = true;

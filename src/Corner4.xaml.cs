@@ -29,17 +29,13 @@ namespace ReactionTimer
 
             // The first start time is 500 to 699; the later ones are 500 to 599, since they count
             // from the reset value of 499.
-            int tmpInt = randomNumber.Next(200) + 500;
-            startTimes[0] = tmpInt;
+            startTimes[0] = randomNumber.Next(200) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[1] = tmpInt;
+            startTimes[1] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[2] = tmpInt;
+            startTimes[2] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[3] = tmpInt;
+            startTimes[3] = randomNumber.Next(100) + 500;
 
             loaded = true;
 

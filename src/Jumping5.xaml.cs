@@ -36,20 +36,15 @@ namespace ReactionTimer
         {
             posistion = 0;
 
-            int tmpInt = randomNumber.Next(100) + 500;
-            startTimes[0] = tmpInt;
+            startTimes[0] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[1] = tmpInt;
+            startTimes[1] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[2] = tmpInt;
+            startTimes[2] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[3] = tmpInt;
+            startTimes[3] = randomNumber.Next(100) + 500;
 
-            tmpInt = randomNumber.Next(100) + 500;
-            startTimes[4] = tmpInt;
+            startTimes[4] = randomNumber.Next(100) + 500;
 
             loaded = true;
 
