@@ -91,30 +91,30 @@ namespace ReactionTimer
             if (stopwatch == startTimes[posistion])
             {
                 //makes 1 of the 4 buttons visible randomly, for the user to hit.
-                int tmpInt = randomNumber.Next(4);
+                int corner = randomNumber.Next(4);
 
-                if (tmpInt == 0)
+                if (corner == 0)
                 {
                     this.Dispatcher.BeginInvoke(() =>
                     {
                         hitMeButtonRed.Visibility = System.Windows.Visibility.Visible;
                     });
                 }
-                else if (tmpInt == 1)
+                else if (corner == 1)
                 {
                     this.Dispatcher.BeginInvoke(() =>
                     {
                         hitMeButtonBlue.Visibility = System.Windows.Visibility.Visible;
                     });
                 }
-                else if (tmpInt == 2)
+                else if (corner == 2)
                 {
                     this.Dispatcher.BeginInvoke(() =>
                     {
                         hitMeButtonGreen.Visibility = System.Windows.Visibility.Visible;
                     });
                 }
-                else if (tmpInt == 3)
+                else if (corner == 3)
                 {
                     this.Dispatcher.BeginInvoke(() =>
                     {
@@ -156,17 +156,17 @@ namespace ReactionTimer
             {
                 // Average of four hits with integer division, e.g. 300, 310, 320, 333 give 1263 /
                 // 4 = 315.
-                int _3Timesavg = (total[0] + total[1] + total[2] +total[3]) / 4;
+                int _4Timesavg = (total[0] + total[1] + total[2] +total[3]) / 4;
 
                 //sets the corner 4 time to the current average time
                 IsolatedStorageSettings ISSetting = IsolatedStorageSettings.ApplicationSettings;
-                ISSetting["corner4Prev"] = _3Timesavg;
+                ISSetting["corner4Prev"] = _4Timesavg;
 
 
                 //sets the best time to the current time if it is faster or the same as the record
                 int checker = (int)ISSetting["corner4Best"];
-                if (checker > _3Timesavg)
-                    ISSetting["corner4Best"] = _3Timesavg;
+                if (checker > _4Timesavg)
+                    ISSetting["corner4Best"] = _4Timesavg;
 
                 ISSetting.Save();
 
