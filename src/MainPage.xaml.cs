@@ -106,12 +106,12 @@ namespace ReactionTimer
 
         private void restoreAllIS()
         {
-            Times3Last.Text = "" + (int)ISSetting["3TimesPrev"];
-            Times3Best.Text = "" + (int)ISSetting["3TimesBest"];
-            Corner4Last.Text = "" + (int)ISSetting["corner4Prev"];
-            Corner4Best.Text = "" + (int)ISSetting["corner4Best"];
-            Jumping5Last.Text = "" + (int)ISSetting["jumping5Prev"];
-            Jumping5Best.Text = "" + (int)ISSetting["jumping5Best"];
+            Times3Last.Text = "" + ISSetting["3TimesPrev"];
+            Times3Best.Text = "" + ISSetting["3TimesBest"];
+            Corner4Last.Text = "" + ISSetting["corner4Prev"];
+            Corner4Best.Text = "" + ISSetting["corner4Best"];
+            Jumping5Last.Text = "" + ISSetting["jumping5Prev"];
+            Jumping5Best.Text = "" + ISSetting["jumping5Best"];
         }
 
 
