@@ -15,9 +15,9 @@ namespace ReactionTimer.Tests
     // Each test starts the app as the phone does, in a working directory of its own so that the saved
     // settings start fresh, and runs frames and commands as the console phone does: each frame is one tick
     // of a test page's timer.
-    public class JobTests
+    public class AppTests
     {
-        public JobTests() => Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+        public AppTests() => Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
 
         static Phone Start()
         {
